@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Security.Cryptography;
+using System.Text.RegularExpressions;
+using System.Web;
+
+namespace TorrentHound 
+{
+	public class Scraper
+	{
+		FileNode f;
+		Regex scrapRegex;
+
+		byte [] info_hash;
+		public Scraper(ref FileNode f)
+		{
+			this.f = f;
+		}
+		public void doScrape()
+		{
+			try
+			{
+				f.Text = "Scraping";
+				f.TreeView.Invalidate();
+				SHA1 sha = new SHA1CryptoServiceProvider();
+				info_hash = sha.ComputeHash(f.infoArray);
+				 
+				scrapRegex = new Regex("announce",RegexOptions.IgnoreCase);
+				if(!scrapRegex.IsMatch(f.announceUri))
+				{
+					Exception e=new Exception("No support");
+					throw e;
+				}
+				string escr=scrapRegex.Replace(f.announceUri,"scrape",1);
+
+				string escr2= escr+"?info_hash="+HttpUtility.UrlEncode(info_hash,0,20);
+				Uri URItoGet=new Uri(escr2,true);
+				HttpWebRequest Requestor;
+				Requestor	=	(HttpWebRequest)	WebRequest.Create(URItoGet);
+				Requestor.Timeout=150000;
+				Requestor.UserAgent="Torrent Hound";
+				HttpWebResponse Response			=	(HttpWebResponse)Requestor.GetResponse();
+
+				if(Requestor.HaveResponse)
+				{
+					f.Text="responded";
+					
+					f.TreeView.Invalidate();
+				}
+
+				Stream positionStream=Response.GetResponseStream();
+				f.memoryReader=new BinaryReader(positionStream);
+				f.dType=1;//scrape
+				f.decodeToNodes();
+
+				Response.Close();
+				
+			}
+			catch(Exception e)
+			{
+				if(e.Message.CompareTo("No support")==0)
+				{
+					f.Text="No support";
+				}
+				else
+					f.Text="Time out";
+				f.TreeView.Invalidate();
+			}
+		}
+	
+	}
+}
