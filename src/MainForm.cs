@@ -552,6 +552,33 @@ namespace TorrentHound
 			}
 			catch{;}
 		}
+/// <summary>
+/// Keeps the point for the context menu and double click, and brings up the context menu on colored nodes
+/// </summary>
+		private void TreeView1MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			openingPoint = new Point(e.X,e.Y);
+			if (e.Button == MouseButtons.Right && treeView1.GetNodeAt(openingPoint) is FileNode)
+			{
+				contextMenu1.Show(treeView1,openingPoint);
+			}
+		}
+/// <summary>
+/// Tool tips: name and size of the file (or the url of a webpage), seeds and leaches after a scrape
+/// </summary>
+		private void TreeView1MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			FileNode n = treeView1.GetNodeAt(e.X,e.Y) as FileNode;
+			if (n != null)
+			{
+				string tip = n.tipsText+"\n"+parsetoKB(n.length);
+				if (n.seeds != null && n.seeds.Length > 0)
+				{
+					tip += "\nSeeds: "+n.seeds+"\nLeaches: "+n.leaches;
+				}
+				this.toolTip1.SetToolTip(this.treeView1,tip);
+			}
+		}
 
 		private void HelpButtonMouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
 		{

@@ -13,7 +13,7 @@ namespace TorrentHound
 		MatchCollection torrentMatch;
 		public TreeView topView;
 		string BodyString;
-		public delegate void DelegateAddNode(FileNode n);
+		public delegate void DelegateAddNode(TreeNode n);
 		public DelegateAddNode dAddNode;
 		public delegate void DelegateAddDictionaryNode(DictionaryNode n,TreeNode present);
 		public DelegateAddDictionaryNode dAddDictionaryNode;
@@ -44,7 +44,7 @@ namespace TorrentHound
 				catch {;}
 			}
 		}
-		private void addNodes(FileNode n)
+		private void addNodes(TreeNode n)
 		{
 			this.Nodes.Add(n);
 		}
