@@ -1,5 +1,4 @@
 using System.IO;
-using System.Text;
 using NUnit.Framework;
 
 namespace TorrentHound.Tests
@@ -56,9 +55,7 @@ namespace TorrentHound.Tests
 			Assert.That(node.tipsText, Is.EqualTo("hound-set"));
 			Assert.That(node.length, Is.EqualTo(2501000));
 			Assert.That(node.pathBuilder.ToString(), Is.EqualTo(" notes.txt hound.mkv "));
-			string text = Encoding.ASCII.GetString(torrent);
-			int info = text.IndexOf("4:infod") + 6;
-			Assert.That(Encoding.ASCII.GetString(node.infoArray), Is.EqualTo(text.Substring(info, text.Length - 1 - info)));
+			Assert.That(node.infoArray, Is.EqualTo(InfoDictionary(torrent)));
 		}
 
 		[Test]

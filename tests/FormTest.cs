@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using IEControl;
@@ -42,6 +43,14 @@ namespace TorrentHound.Tests
 		protected static byte[] SiteFile(string path)
 		{
 			return File.ReadAllBytes(Path.Combine(Root, "stubs/web/site/" + path));
+		}
+
+		/// <summary>The bytes of the info dictionary of a torrent whose last key is info.</summary>
+		protected static byte[] InfoDictionary(byte[] torrent)
+		{
+			string text = Encoding.ASCII.GetString(torrent);
+			int info = text.IndexOf("4:infod") + 6;
+			return Encoding.ASCII.GetBytes(text.Substring(info, text.Length - 1 - info));
 		}
 
 		protected static T Field<T>(object target, string name)

@@ -6,7 +6,6 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
-using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
 using System.Windows.Forms;
@@ -91,7 +90,7 @@ namespace TorrentHound.Tests
 			return Find(page, delegate(FileNode node) { return node.tipsText == name; });
 		}
 
-		/// <summary>Right-clicks the node (its point is kept on mouse-up) and picks the menu item.</summary>
+		/// <summary>Clicks the node (the handlers find it by the point kept on mouse-up) and picks the menu item.</summary>
 		List<string> Menu(TreeNode node, string item)
 		{
 			Mouse("TreeView1MouseUp", node);
@@ -155,9 +154,7 @@ namespace TorrentHound.Tests
 		[Test]
 		public void ScrapeCountsTheSwarmOfTheTorrentThatTheProgramHashed()
 		{
-			string torrent = Encoding.ASCII.GetString(SiteFile("application/x-bittorrent/hound-disk.torrent"));
-			int info = torrent.IndexOf("4:infod") + 6;
-			byte[] infoHash = new SHA1Managed().ComputeHash(Encoding.ASCII.GetBytes(torrent.Substring(info, torrent.Length - 1 - info)));
+			byte[] infoHash = new SHA1Managed().ComputeHash(InfoDictionary(SiteFile("application/x-bittorrent/hound-disk.torrent")));
 			foreach (string peer in new string[] { "peer_id=seed&left=0", "peer_id=leecher&left=1000" })
 			{
 				WebRequest.Create("http://tracker.example/announce?info_hash=" + HttpUtility.UrlEncode(infoHash) + "&" + peer).GetResponse().Close();
