@@ -297,9 +297,9 @@ namespace TorrentHound
 				this.htmlControl1.FlatScrollBars = true;
 				this.htmlControl1.ActiveXEnabled = false;
 				this.htmlControl1.ImagesDownloadEnabled = true;
-				this.htmlControl1.ActiveXEnabled = true;
+				this.htmlControl1.ActiveXEnabled = false;
 				this.htmlControl1.Clear();
-				this.htmlControl1.ScriptObject = this;
+				this.htmlControl1.ScriptObject = null;
 				this.htmlControl1.Html ="<html><head><title>Torrent Hound </title></head><body><h2>Wellcome to Torrent Hound</h2><h3>Have fun always.</h3></body></html>";
 				this.htmlControl1.TitleChanged +=new BrowserTitleChangeEventHandler(this.titleComplete);
 				this.htmlControl1.DocumentComplete +=new BrowserDocumentCompleteEventHandler(this.docComplete);
@@ -441,7 +441,7 @@ namespace TorrentHound
 				{
 					Directory.CreateDirectory("torrents");
 				}
-				fileRegex = new Regex(@"(?'filename'[^(\x2f)]*\x2etorrent)");
+				fileRegex = new Regex(@"(?'filename'[^(\x2f\x5c)]*\x2etorrent)");
 				string hh = HttpUtility.UrlDecode(n.uri);
 				fileMatch = fileRegex.Match(hh);
 				string fileName = fileMatch.Groups["filename"].Value;
@@ -533,7 +533,7 @@ namespace TorrentHound
 					{
 						Directory.CreateDirectory("torrents");
 					}
-					fileRegex = new Regex(@"(?'filename'[^(\x2f)]*\x2etorrent)");
+					fileRegex = new Regex(@"(?'filename'[^(\x2f\x5c)]*\x2etorrent)");
 					string hh = HttpUtility.UrlDecode(n.uri);
 					fileMatch = fileRegex.Match(hh);
 					string fileName = fileMatch.Groups["filename"].Value;

@@ -54,6 +54,14 @@ namespace TorrentHound
 				{
 					this.torrentNode.ftype = 1;
 					this.torrentNode.Text = "Torrent as text";
+					if (l < 0)
+					{
+						MemoryStream whole = new MemoryStream();
+						file.CopyTo(whole);
+						l = whole.Length;
+						whole.Position = 0;
+						memReader = new BinaryReader(whole);
+					}
 					byte[] filebytes = new byte[(int)l];
 					int read = 0;
 					while (read < (int)l)

@@ -22,7 +22,7 @@ namespace TorrentHound.Tests
 		const string SearchURL = "http://www.google.com/search?as_filetype=torrent&q=";
 		const string SitePage = "http://torrents.example/text/html/hound-page.torrent";
 		static readonly string[] HoundNodes = { "Torrent", "Torrent", "Torrent", "Torrent as text", "Webpage", "Unknown", "corrupted" };
-		static readonly string[] SitePageNodes = { "Torrent", "Torrent as text", "invalid" };
+		static readonly string[] SitePageNodes = { "Torrent", "Torrent as text", "Torrent as text", "invalid" };
 		Process web;
 
 		[TestFixtureSetUp]
@@ -119,22 +119,25 @@ namespace TorrentHound.Tests
 		{
 			Enter("uRLLocaterBox", SitePage);
 			Assert.That(form.Text, Is.EqualTo("Hound downloads"));
-			Assert.That(Texts(Discovered(3)), Is.EquivalentTo(SitePageNodes));
+			TreeNode page = Discovered(SitePageNodes.Length);
+			Assert.That(Texts(page), Is.EquivalentTo(SitePageNodes));
+			// a download script sends the torrent in chunks, with no Content-Length
+			Assert.That(Find(page, delegate(FileNode node) { return node.uri.Contains("/download?"); }).torrentLength, Is.EqualTo(SiteFile("text/plain/hound-set.torrent").Length));
 			Click("uRLButton");
 			Assert.That(Tree.Nodes.Count, Is.EqualTo(2));
-			Assert.That(Texts(Discovered(3)), Is.EquivalentTo(SitePageNodes));
+			Assert.That(Texts(Discovered(SitePageNodes.Length)), Is.EquivalentTo(SitePageNodes));
 		}
 
 		[Test]
 		public void BackAndForwardMoveThroughThePagesVisited()
 		{
 			Enter("uRLLocaterBox", SitePage);
-			Discovered(3);
+			Discovered(SitePageNodes.Length);
 			Enter("searchBox", "disk");
 			Discovered(1);
 			Click("backwordButton");
 			Assert.That(URLBox, Is.EqualTo(SitePage));
-			Assert.That(Texts(Discovered(3)), Is.EquivalentTo(SitePageNodes));
+			Assert.That(Texts(Discovered(SitePageNodes.Length)), Is.EquivalentTo(SitePageNodes));
 			Click("forwardButton");
 			Assert.That(URLBox, Is.EqualTo(SearchURL + "disk"));
 			Discovered(1);
@@ -215,7 +218,7 @@ namespace TorrentHound.Tests
 			Mouse("TreeView1MouseUp", WithText(page, "Webpage"));
 			Assert.That(Messages(delegate { Call("TreeView1DoubleClick", null, EventArgs.Empty); }), Is.EqualTo(new string[] { "opening" }));
 			Assert.That(URLBox, Is.EqualTo(SitePage));
-			Assert.That(Texts(Discovered(3)), Is.EquivalentTo(SitePageNodes));
+			Assert.That(Texts(Discovered(SitePageNodes.Length)), Is.EquivalentTo(SitePageNodes));
 		}
 
 		[Test]

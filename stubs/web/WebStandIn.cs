@@ -4,6 +4,7 @@
 //   GET /search?q=WORD  a results page with a link to every file of the site whose name holds WORD
 //   GET /announce?...   records the peer in the swarm of info_hash (left=0: a seed, else a leecher)
 //   GET /scrape?...     the counts of the swarm of info_hash, bencoded
+//   GET /download?file=F  the site file F as a download script sends it: in chunks, with no Content-Length
 //   GET any other path  that file of the site folder, its Content-Type the folder it sits in
 // Usage: mono WebStandIn.exe PORT SITE_FOLDER
 using System;
@@ -52,6 +53,7 @@ namespace WebStandIn
 			int start = request.RawUrl.IndexOf('?');
 			NameValueCollection query = HttpUtility.ParseQueryString(start < 0 ? "" : request.RawUrl.Substring(start + 1), Latin1);
 			Console.WriteLine(request.HttpMethod + " " + request.Url);
+			string file = path == "/download" ? "/" + query["file"] : path;
 			if (path == "/search")
 			{
 				Send(response, "text/html", Search(query["q"] ?? ""));
@@ -65,9 +67,10 @@ namespace WebStandIn
 			{
 				Send(response, "text/plain", Scrape(query["info_hash"]));
 			}
-			else if (File.Exists(site + path))
+			else if (File.Exists(site + file))
 			{
-				Send(response, Path.GetDirectoryName(path).Substring(1).Replace('\\', '/'), File.ReadAllBytes(site + path));
+				response.SendChunked = file != path;
+				Send(response, Path.GetDirectoryName(file).Substring(1).Replace('\\', '/'), File.ReadAllBytes(site + file));
 			}
 			else
 			{
@@ -127,7 +130,10 @@ namespace WebStandIn
 		static void Send(HttpListenerResponse response, string contentType, byte[] body)
 		{
 			response.ContentType = contentType;
-			response.ContentLength64 = body.Length;
+			if (!response.SendChunked)
+			{
+				response.ContentLength64 = body.Length;
+			}
 			response.OutputStream.Write(body, 0, body.Length);
 		}
 	}
