@@ -63,28 +63,25 @@ namespace TorrentHound
 		{
 			switch(this.ftype)
 			{
-				//html
-				case 0:
+				case (int)FileType.html:
 					tipsText=uri;
 					break;
 				
-				case 2://torrent
+				case (int)FileType.torrent:
 					this.dType=(int)directoryType.meta;
 					memoryReader=new BinaryReader(torrentStream2);
 					this.decodeToNodes();
 					memoryReader.Close();
 					break;
-				case 1://text
+				case (int)FileType.text:
 					this.dType=(int)directoryType.meta;
 					memoryReader=new BinaryReader(torrentStream);
 					this.decodeToNodes();
 					memoryReader.Close();
 					break;
-					//timeout
-				case 3:
+				case (int)FileType.timout:
 					break;
-			    //unknown
-				case 4:
+				case (int)FileType.unknown:
 					tipsText="unknown filetype";
 					break;
 			}

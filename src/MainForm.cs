@@ -431,11 +431,11 @@ namespace TorrentHound
 		private void OpenItem1Click(object sender, System.EventArgs e)
 		{
 			FileNode n = (FileNode)(treeView1.GetNodeAt(openingPoint));
-			if (n.ftype == 0 || n.ftype == 2)
+			if (n.ftype == (int)FileNode.FileType.html || n.ftype == (int)FileNode.FileType.torrent)
 			{
 				htmlControl1.Navigate(n.uri);
 			} 
-			else if (n.ftype == 1)
+			else if (n.ftype == (int)FileNode.FileType.text)
 			{
 				if (!(Directory.Exists("torrents")))
 				{
@@ -468,7 +468,7 @@ namespace TorrentHound
 			FileNode n = (FileNode)(treeView1.GetNodeAt(openingPoint));
 			try
 			{
-				if (n.ftype == 0)
+				if (n.ftype == (int)FileNode.FileType.html)
 				{
 					MessageBox.Show("Webpages cannot be scraped");
 				}
@@ -499,7 +499,7 @@ namespace TorrentHound
 			try
 			{
 				FileNode n = (FileNode)(treeView1.GetNodeAt(openingPoint));
-				if (n.ftype == 0)
+				if (n.ftype == (int)FileNode.FileType.html)
 				{
 					MessageBox.Show("WebPages dont have file lists");
 				}
@@ -521,12 +521,12 @@ namespace TorrentHound
 			try
 			{
 				FileNode n = (FileNode)(treeView1.GetNodeAt(openingPoint));
-				if (n.ftype == 0 || n.ftype == 2)
+				if (n.ftype == (int)FileNode.FileType.html || n.ftype == (int)FileNode.FileType.torrent)
 				{
 					MessageBox.Show("opening");
 					htmlControl1.Navigate(n.uri);
 				} 
-				else if (n.ftype == 1)
+				else if (n.ftype == (int)FileNode.FileType.text)
 				{
 					MessageBox.Show("opening text as torrent");
 					if (!(Directory.Exists("torrents")))

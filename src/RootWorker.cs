@@ -45,14 +45,14 @@ namespace TorrentHound
 				this.torrentNode = new FileNode("file",ref r);
 				if (response.ContentType.StartsWith("text/html"))
 				{
-					this.torrentNode.ftype = 0;
+					this.torrentNode.ftype = (int)FileNode.FileType.html;
 					this.torrentNode.Text = "Webpage";
 					this.torrentNode.BackColor = Color.LightGoldenrodYellow;
 					this.torrentNode.ForeColor = Color.DarkBlue;
 				}
 				else if(response.ContentType.StartsWith("text/plain"))
 				{
-					this.torrentNode.ftype = 1;
+					this.torrentNode.ftype = (int)FileNode.FileType.text;
 					this.torrentNode.Text = "Torrent as text";
 					if (l < 0)
 					{
@@ -81,7 +81,7 @@ namespace TorrentHound
 				}
 				else if(response.ContentType.StartsWith("application/x-bittorrent"))
 				{
-					this.torrentNode.ftype = 2;
+					this.torrentNode.ftype = (int)FileNode.FileType.torrent;
 					this.torrentNode.Text = "Torrent";
 					this.torrentNode.torrentStream2 = new BufferedStream(file);
 					this.torrentNode.BackColor = Color.FromArgb(240,240,255);
@@ -89,7 +89,7 @@ namespace TorrentHound
 				}
 				else
 				{
-					this.torrentNode.ftype = 4;
+					this.torrentNode.ftype = (int)FileNode.FileType.unknown;
 					this.torrentNode.Text = "Unknown";
 				}
 				this.torrentNode.fileStringLength = response.ContentLength;

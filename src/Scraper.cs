@@ -51,7 +51,7 @@ namespace TorrentHound
 
 				Stream positionStream=Response.GetResponseStream();
 				f.memoryReader=new BinaryReader(positionStream);
-				f.dType=1;//scrape
+				f.dType=(int)FileNode.directoryType.scrape;
 				f.decodeToNodes();
 
 				Response.Close();

@@ -35,7 +35,7 @@ namespace TorrentHound.Tests
 			page.parceHtmlToNodes();
 			FileNode node = new FileNode("file", ref page);
 			page.Nodes.Add(node);
-			node.ftype = 1;
+			node.ftype = (int)FileNode.FileType.text;
 			node.torrentStream = new MemoryStream(torrent);
 			node.fillTree();
 			return node;

@@ -122,7 +122,7 @@ namespace TorrentHound.Tests
 				foreach (TreeNode node in LastPage.Nodes)
 				{
 					FileNode file = node as FileNode;
-					if (file != null && (file.ftype == 1 || file.ftype == 2) && file.infoArray == null)
+					if (file != null && (file.ftype == (int)FileNode.FileType.text || file.ftype == (int)FileNode.FileType.torrent) && file.infoArray == null)
 					{
 						return false;
 					}
