@@ -57,7 +57,7 @@ namespace TorrentHound
 			this.r=r;
 			this.eS=0;
 			this.infoDirectory = new ArrayList();
-			infoByte = (byte)120;
+			infoByte = 120;
 		}
 		public void fillTree()
 		{
@@ -203,8 +203,7 @@ namespace TorrentHound
 			{
 				if(ch!='e')
 				{
-					Exception e=new Exception("corrupted");
-					throw e;
+					throw new Exception("corrupted");
 				}
 				return ch;
 			}
@@ -338,8 +337,7 @@ namespace TorrentHound
 			else 
 				this.keyString="nadanadaKey";
 			this.isKey=false;
-			char ch2=(char)memoryReader.ReadByte();
-			return ch2;
+			return (char)memoryReader.ReadByte();
 		}
 		private char decodeStringLength(char firstChar,ref TreeNode presentNode)
 		{
@@ -357,8 +355,7 @@ namespace TorrentHound
 				i++;
 			}
 			this.subStringLength=int.Parse(sBuilder.ToString());
-			char chara=(char)infoByte;
-			return chara;
+			return (char)infoByte;
 		}
 
 		private char decodeE(ref TreeNode presentNode)

@@ -442,8 +442,7 @@ namespace TorrentHound
 					Directory.CreateDirectory("torrents");
 				}
 				fileRegex = new Regex(@"(?'filename'[^(\x2f\x5c)]*\x2etorrent)");
-				string hh = HttpUtility.UrlDecode(n.uri);
-				fileMatch = fileRegex.Match(hh);
+				fileMatch = fileRegex.Match(HttpUtility.UrlDecode(n.uri));
 				string fileName = fileMatch.Groups["filename"].Value;
 				string fullpath = Directory.GetCurrentDirectory()+"//torrents//"+fileName;
 				if (File.Exists(fullpath))
@@ -534,8 +533,7 @@ namespace TorrentHound
 						Directory.CreateDirectory("torrents");
 					}
 					fileRegex = new Regex(@"(?'filename'[^(\x2f\x5c)]*\x2etorrent)");
-					string hh = HttpUtility.UrlDecode(n.uri);
-					fileMatch = fileRegex.Match(hh);
+					fileMatch = fileRegex.Match(HttpUtility.UrlDecode(n.uri));
 					string fileName = fileMatch.Groups["filename"].Value;
 					string fullpath = Directory.GetCurrentDirectory()+"//torrents//"+fileName;
 					FileStream output = new FileStream(fullpath,FileMode.Create);

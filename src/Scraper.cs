@@ -29,13 +29,11 @@ namespace TorrentHound
 				scrapRegex = new Regex("announce",RegexOptions.IgnoreCase);
 				if(!scrapRegex.IsMatch(f.announceUri))
 				{
-					Exception e=new Exception("No support");
-					throw e;
+					throw new Exception("No support");
 				}
-				string escr=scrapRegex.Replace(f.announceUri,"scrape",1);
+				string scrapeUri=scrapRegex.Replace(f.announceUri,"scrape",1);
 
-				string escr2= escr+"?info_hash="+HttpUtility.UrlEncode(info_hash,0,20);
-				Uri URItoGet=new Uri(escr2,true);
+				Uri URItoGet=new Uri(scrapeUri+"?info_hash="+HttpUtility.UrlEncode(info_hash,0,20),true);
 				HttpWebRequest Requestor;
 				Requestor	=	(HttpWebRequest)	WebRequest.Create(URItoGet);
 				Requestor.Timeout=150000;
@@ -49,8 +47,7 @@ namespace TorrentHound
 					f.TreeView.Invalidate();
 				}
 
-				Stream positionStream=Response.GetResponseStream();
-				f.memoryReader=new BinaryReader(positionStream);
+				f.memoryReader=new BinaryReader(Response.GetResponseStream());
 				f.dType=(int)FileNode.directoryType.scrape;
 				f.decodeToNodes();
 
