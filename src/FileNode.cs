@@ -32,7 +32,7 @@ namespace TorrentHound
 		public long length;
 		private string keyString;
 		public FileNode momma;
-		public int eS;
+		public int depth;
 		public int subStringLength;
 		private bool isKey;
 		string lastString;
@@ -55,7 +55,7 @@ namespace TorrentHound
 		{
 			this.momma=this;
 			this.r=r;
-			this.eS=0;
+			this.depth=0;
 			this.infoDirectory = new ArrayList();
 			infoByte = 120;
 		}
@@ -151,7 +151,7 @@ namespace TorrentHound
 			if(keyString.CompareTo("info")==0)
 			{
 				isInfoDirectory=true;
-				infoDirectoryDepth=eS;
+				infoDirectoryDepth=depth;
 			}
 			if(isInfoDirectory)
 				infoDirectory.Add((byte)'d');
@@ -174,7 +174,7 @@ namespace TorrentHound
 			object [] objects={dn,presentNode};
 			presentNode.TreeView.Invoke(r.dAddDictionaryNode,objects);
 			presentNode=dn;
-			eS++;
+			depth++;
 			infoByte=memoryReader.ReadByte();
 			char ch=(char)infoByte;
 			while(ch!='e')
@@ -190,8 +190,8 @@ namespace TorrentHound
 			 this.presentNode=presentNode.Parent;
 			if(isInfoDirectory)
 				infoDirectory.Add((byte)'e');
-			eS--;
-			if(this.infoDirectoryDepth==eS)
+			depth--;
+			if(this.infoDirectoryDepth==depth)
 			{
 				this.isInfoDirectory=false;
 				infoArray=new byte[infoDirectory.Count];
@@ -199,7 +199,7 @@ namespace TorrentHound
 			}
 			this.keyString="nadanadaKey";
 			this.isKey=false;
-			if(eS==0)
+			if(depth==0)
 			{
 				if(ch!='e')
 				{
@@ -222,7 +222,7 @@ namespace TorrentHound
 			presentNode.TreeView.Invoke(r.dAddDictionaryNode,objects);
 			presentNode=dn;
 			char ch;
-			eS++;
+			depth++;
 			infoByte=memoryReader.ReadByte();
 			ch=(char)infoByte;
 			while(ch!='e')
@@ -243,7 +243,7 @@ namespace TorrentHound
 				this.isPath=false;
 				this.pathBuilder.Append(" ");
 			}
-			eS--;
+			depth--;
 			return (char)memoryReader.ReadByte();
 		}
 		private char decodeInteger(ref TreeNode presentNode)
@@ -360,7 +360,7 @@ namespace TorrentHound
 
 		private char decodeE(ref TreeNode presentNode)
 		{
-			eS--;
+			depth--;
 			return (char)memoryReader.ReadByte();
 		}
 		

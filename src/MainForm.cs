@@ -329,7 +329,7 @@ namespace TorrentHound
 			if (e.url != "about:blank")
 			{
 				this.uRLLocaterBox.Text=e.url;
-				parceHtlm2();
+				parseHtml();
 			}
 		}
 
@@ -340,13 +340,13 @@ namespace TorrentHound
 		{
 			this.Text = e.text;
 		}
-		private void parceHtlm2()
+		private void parseHtml()
 		{
 			IHTMLDocument2 doc =(IHTMLDocument2)htmlControl1.Document2;
 			Object []fsize = new Object[int.Parse(doc.GetFileSize())];
 				rNode = new RootNode("page",(string) htmlControl1.DocumentInnerHTML,this.treeView1);
 				this.treeView1.Nodes.Add(rNode);
-				rNode.parceHtmlToNodes();
+				rNode.parseHtmlToNodes();
 				rNode.Expand();
 		}
 /// <summary>

@@ -22,7 +22,7 @@ namespace TorrentHound
 			BodyString = body;
 			this.topView = topView;
 		}
-		public void parceHtmlToNodes()
+		public void parseHtmlToNodes()
 		{
 			dAddDictionaryNode = new DelegateAddDictionaryNode(addDictionaryNodes);
 			dAddNode = new DelegateAddNode(addNodes);

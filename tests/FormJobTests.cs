@@ -32,7 +32,7 @@ namespace TorrentHound.Tests
 		{
 			RootNode page = new RootNode("page", "", Tree);
 			Tree.Nodes.Add(page);
-			page.parceHtmlToNodes();
+			page.parseHtmlToNodes();
 			FileNode node = new FileNode("file", ref page);
 			page.Nodes.Add(node);
 			node.ftype = (int)FileNode.FileType.text;

@@ -228,7 +228,7 @@ namespace TorrentHound.Tests
 				+ "<a href=\"http://webcache.example/search?q=cache:torrents.example/hound-set.torrent\">cached</a>\n"
 				+ "<a href=\"ftp://torrents.example/hound-set.torrent\">by ftp</a>", Tree);
 			Tree.Nodes.Add(page);
-			page.parceHtmlToNodes();
+			page.parseHtmlToNodes();
 			MatchCollection links = Field<MatchCollection>(page, "torrentMatch");
 			Assert.That(links.Count, Is.EqualTo(1));
 			Assert.That(links[0].Groups["uRL"].Value, Is.EqualTo("http://torrents.example/lost.torrent"));
